@@ -21,6 +21,8 @@ namespace TdsServer
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 1433;
             string pgConn = args.Length > 1 ? args[1] : "Host=127.0.0.1;Port=5433;Username=postgres";
+            // Statements go to PostgreSQL as they are split here.
+            AppContext.SetSwitch("Npgsql.EnableSqlRewriting", false);
 
             TcpListener listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
@@ -206,36 +208,52 @@ namespace TdsServer
             Done(0, 0);
         }
 
+        // The statements go to PostgreSQL one by one, so that an error's position can be found in the batch's text.
         void Batch(string sql)
         {
-            if (string.IsNullOrWhiteSpace(sql))
-            {
-                Done(0, 0);
-                return;
-            }
             sql = Regex.Replace(sql, @"\bnvarchar\b", "varchar", RegexOptions.IgnoreCase);
-            try
+            int count = 0;
+            foreach (KeyValuePair<int, string> statement in Statements(sql))
             {
-                using (NpgsqlCommand command = new NpgsqlCommand(sql, pg))
-                using (NpgsqlDataReader reader = command.ExecuteReader())
+                try
                 {
-                    do
+                    using (NpgsqlCommand command = new NpgsqlCommand(statement.Value, pg))
+                    using (NpgsqlDataReader reader = command.ExecuteReader())
                     {
                         if (reader.FieldCount > 0)
                             Rows(reader);
+                        reader.Close();
+                        count += Math.Max(reader.RecordsAffected, 0);
                     }
-                    while (reader.NextResult());
-                    reader.Close();
-                    Notices();
-                    if (reader.RecordsAffected >= 0)
-                        Done(0x10, reader.RecordsAffected);
-                    else
-                        Done(0, 0);
+                }
+                catch (PostgresException ex)
+                {
+                    Error(ex, sql, statement.Key);
+                    return;
                 }
             }
-            catch (PostgresException ex)
+            Notices();
+            Done(0x10, count);
+        }
+
+        // The batch's statements that are not blank, with their offsets: split at semicolons outside quotes and comments.
+        static IEnumerable<KeyValuePair<int, string>> Statements(string sql)
+        {
+            int start = 0;
+            for (int i = 0; i <= sql.Length; i++)
             {
-                Error(ex, sql);
+                string rest = sql.Substring(i);
+                Match quoted = Regex.Match(rest, @"^('[^']*'|""[^""]*""|--[^\n]*|/\*.*?\*/|(\$\w*\$).*?\2)", RegexOptions.Singleline);
+                if (quoted.Success)
+                {
+                    i += quoted.Length - 1;
+                }
+                else if (i == sql.Length || sql[i] == ';')
+                {
+                    if (!string.IsNullOrWhiteSpace(sql.Substring(start, i - start)))
+                        yield return new KeyValuePair<int, string>(start, sql.Substring(start, i - start));
+                    start = i + 1;
+                }
             }
         }
 
@@ -325,7 +343,7 @@ namespace TdsServer
             }
             catch (PostgresException ex)
             {
-                Error(ex, name);
+                Error(ex, null, 0);
             }
         }
 
@@ -346,7 +364,7 @@ namespace TdsServer
             }
             catch (PostgresException ex)
             {
-                Error(ex, sql);
+                Error(ex, null, 0);
                 return;
             }
             long begun = request == 5 ? ++tranId : 0;
@@ -363,16 +381,12 @@ namespace TdsServer
             Done(0, 0);
         }
 
-        // PostgreSQL's error as a SQL error; its line is that of the error's position in the batch.
-        void Error(PostgresException ex, string sql)
+        // PostgreSQL's error as a SQL error; its line is that of the error's position in the batch, where it has one.
+        void Error(PostgresException ex, string sql, int statementStart)
         {
             int line = 0;
-            if (ex.Position > 0)
-            {
-                string statement = ex.BatchCommand != null ? ex.BatchCommand.CommandText : sql;
-                int at = Math.Min(Math.Max(sql.IndexOf(statement, StringComparison.Ordinal), 0) + ex.Position - 1, sql.Length);
-                line = sql.Take(at).Count(c => c == '\n') + 1;
-            }
+            if (sql != null && ex.Position > 0)
+                line = sql.Take(statementStart + ex.Position - 1).Count(c => c == '\n') + 1;
             Notices();
             Message(0xAA, ex.MessageText, 16, line);
             Done(0x02, 0);
