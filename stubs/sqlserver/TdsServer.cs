@@ -54,6 +54,7 @@ namespace TdsServer
     class Session : IDisposable
     {
         static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
+        static readonly Regex Quoted = new Regex(@"\G('[^']*'|""[^""]*""|--[^\n]*|/\*.*?\*/|(\$\w*\$).*?\2)", RegexOptions.Singleline);
 
         readonly Stream net;
         readonly string pgConn;
@@ -242,8 +243,7 @@ namespace TdsServer
             int start = 0;
             for (int i = 0; i <= sql.Length; i++)
             {
-                string rest = sql.Substring(i);
-                Match quoted = Regex.Match(rest, @"^('[^']*'|""[^""]*""|--[^\n]*|/\*.*?\*/|(\$\w*\$).*?\2)", RegexOptions.Singleline);
+                Match quoted = Quoted.Match(sql, i);
                 if (quoted.Success)
                 {
                     i += quoted.Length - 1;
