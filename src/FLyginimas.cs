@@ -28,7 +28,7 @@ namespace PragmaSQL_STRLyginimas
             appPath = Application.StartupPath;
             tbxSTRFilePath.Text = appPath;
 
-            lblVersion.Text = "v" + Application.ProductVersion.ToString();
+            lblVersion.Text = "v" + Application.ProductVersion;
 
             string[] tTemp = Directory.GetFiles(appPath, "*.enc");
             List<string> strs = new List<string>();
@@ -515,7 +515,7 @@ namespace PragmaSQL_STRLyginimas
                                 finally
                                 {
                                     //Report Progress
-                                    bw.ReportProgress((int)Math.Round((double)(100.0 / (double)frCount) * (double)count, 0));
+                                    bw.ReportProgress((int)Math.Round(100.0 / frCount * count, 0));
                                     count++;
                                 }
 
