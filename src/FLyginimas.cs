@@ -30,17 +30,17 @@ namespace PragmaSQL_STRLyginimas
 
             lblVersion.Text = "v" + Application.ProductVersion;
 
-            string[] tTemp = Directory.GetFiles(appPath, "*.enc");
-            List<string> strs = new List<string>();
+            string[] encFiles = Directory.GetFiles(appPath, "*.enc");
+            List<string> fileNames = new List<string>();
 
-            foreach (String i in tTemp)
+            foreach (String encFile in encFiles)
             {
-                strs.Add(Path.GetFileName(i));
-                if (Path.GetFileName(i).StartsWith("S40"))
+                fileNames.Add(Path.GetFileName(encFile));
+                if (Path.GetFileName(encFile).StartsWith("S40"))
                 {
                     lyginimas40 = true;
                 }
-                else if (Path.GetFileName(i).StartsWith("SPA"))
+                else if (Path.GetFileName(encFile).StartsWith("SPA"))
                 {
                     lyginimasPA = true;
                 }
@@ -48,11 +48,11 @@ namespace PragmaSQL_STRLyginimas
 
             RefreshBP();
 
-            strs = strs.OrderBy(q => q).ToList();
+            fileNames = fileNames.OrderBy(q => q).ToList();
 
-            foreach (string p in strs)
+            foreach (string fileName in fileNames)
             {
-                clbxSTRFiles.Items.Add(p, true);
+                clbxSTRFiles.Items.Add(fileName, true);
             }
         }
 
@@ -287,23 +287,21 @@ namespace PragmaSQL_STRLyginimas
             string curIMASVersija = GetIMASVersion();
             string curRSConsoleVersija = GetRSConsoleVersion();
 
-            string curPRExpVersija = GetPragmaExtensionsVersion(out infoMsg);
+            string curPrExtVersija = GetPragmaExtensionsVersion(out infoMsg);
 
             LogInfo("---------------------------------------------------------------------------------------------");
-            LogInfo("PragmaExtensions.exe versija: " + curPRExpVersija);
+            LogInfo("PragmaExtensions.exe versija: " + curPrExtVersija);
             LogInfo("Pragma 4.0 iMAS versija: " + curIMASVersija);
             LogInfo("Pragma RS Exporter Console versija: " + curRSConsoleVersija);
             LogInfo("---------------------------------------------------------------------------------------------");
 
             bool execFile = true;
 
-            var tTemp = parFiles;
-                     
-            tTemp = tTemp.OrderBy(q => q).ToList();
+            var files = parFiles.OrderBy(q => q).ToList();
 
-            for (int i = 0; i < tTemp.Count; i++)
+            for (int i = 0; i < files.Count; i++)
             {
-                string encFile = Path.Combine(appPath, tTemp[i]);
+                string encFile = Path.Combine(appPath, files[i]);
 
                 if (File.Exists(encFile))
                 {
@@ -323,7 +321,7 @@ namespace PragmaSQL_STRLyginimas
 
                     if (execFile)
                     {
-                        string failoNr = (i + 1).ToString() + "/" + tTemp.Count.ToString();
+                        string failoNr = (i + 1).ToString() + "/" + files.Count.ToString();
                         execFile = ExecScript(encFile, decFileContent, failoNr);
                     }
                     else
@@ -354,8 +352,8 @@ namespace PragmaSQL_STRLyginimas
             RefreshBP();
             LogInfo("---------------------------------------------------------------------------------------------");
 
-            string newPRExpVersija = GetPragmaExtensionsVersion(out infoMsg);
-            if (curPRExpVersija != newPRExpVersija)
+            string newPrExtVersija = GetPragmaExtensionsVersion(out infoMsg);
+            if (curPrExtVersija != newPrExtVersija)
             {
                 if (infoMsg != "")
                 {
@@ -363,7 +361,7 @@ namespace PragmaSQL_STRLyginimas
                 }
                 else
                 {
-                    MessageBox.Show("Keitėsi PragmaExtensions.exe versija iš: " + curPRExpVersija + " į:" + newPRExpVersija + "\n\nBūtina jį atnaujinti į versiją: " + newPRExpVersija, Program.AppName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show("Keitėsi PragmaExtensions.exe versija iš: " + curPrExtVersija + " į:" + newPrExtVersija + "\n\nBūtina jį atnaujinti į versiją: " + newPrExtVersija, Program.AppName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
             }           
 
@@ -380,7 +378,7 @@ namespace PragmaSQL_STRLyginimas
             }
 
             LogInfo("---------------------------------------------------------------------------------------------");
-            LogInfo("PragmaExtensions.exe versija: " + newPRExpVersija);
+            LogInfo("PragmaExtensions.exe versija: " + newPrExtVersija);
             LogInfo("Pragma 4.0 iMAS versija: " + newIMASVersija);
             LogInfo("Pragma RS Exporter Console versija: " + newRSConsoleVersija);
             LogInfo("---------------------------------------------------------------------------------------------");
@@ -430,7 +428,7 @@ namespace PragmaSQL_STRLyginimas
 
                     connection.Open();
 
-                    int frCount = commandStrings.Length;
+                    int commandCount = commandStrings.Length;
                     int count = 1;
 
                     using (SqlTransaction transaction = connection.BeginTransaction())
@@ -457,7 +455,7 @@ namespace PragmaSQL_STRLyginimas
                                         command.CommandTimeout = 300;
 
                                     command.ExecuteNonQuery();
-                                    LogInfo("Komanda " + count.ToString() + " iš " + frCount.ToString() + " įvykdyta");
+                                    LogInfo("Komanda " + count.ToString() + " iš " + commandCount.ToString() + " įvykdyta");
                                 }
                                 catch (SqlException SQLEx)
                                 {
@@ -515,7 +513,7 @@ namespace PragmaSQL_STRLyginimas
                                 finally
                                 {
                                     //Report Progress
-                                    bw.ReportProgress((int)Math.Round(100.0 / frCount * count, 0));
+                                    bw.ReportProgress((int)Math.Round(100.0 / commandCount * count, 0));
                                     count++;
                                 }
 
@@ -599,16 +597,15 @@ namespace PragmaSQL_STRLyginimas
                 while ((data = cs.ReadByte()) != -1)
                     msOut.WriteByte((byte)data);
 
-                byte[] ret2 = msOut.ToArray();
+                byte[] decBytes = msOut.ToArray();
 
-                string s = "";
-                s = System.Text.Encoding.UTF8.GetString(ret2, 0, ret2.Length);
+                string decFileContent = Encoding.UTF8.GetString(decBytes, 0, decBytes.Length);
 
                 msOut.Close();
                 cs.Close();
                 fsCrypt.Close();
 
-                outputDecFileContent = s;
+                outputDecFileContent = decFileContent;
 
                 ret = true;
 
